@@ -1,0 +1,112 @@
+ namespace PHPPlugin{ 
+ partial class PHPUI
+{
+    private System.ComponentModel.IContainer components = null;
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && (components != null))
+        {
+            components.Dispose();
+        }
+        base.Dispose(disposing);
+    }
+
+    #region 组件设计器生成的代码
+
+    private void InitializeComponent()
+    {
+        System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PHPUI));
+        this.label1 = new System.Windows.Forms.Label();
+        this.cbPluginName = new System.Windows.Forms.ComboBox();
+        this.label2 = new System.Windows.Forms.Label();
+        this.lbVarList = new System.Windows.Forms.ListBox();
+        this.select1 = new Cylatra.UI.Select();
+        this.btnRemove = new System.Windows.Forms.Button();
+        this.SuspendLayout();
+        // 
+        // label1
+        // 
+        this.label1.AutoSize = true;
+        this.label1.Location = new System.Drawing.Point(31, 21);
+        this.label1.Name = "label1";
+        this.label1.Size = new System.Drawing.Size(59, 12);
+        this.label1.TabIndex = 0;
+        this.label1.Text = "PHP文件：";
+        // 
+        // cbPluginName
+        // 
+        this.cbPluginName.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+        this.cbPluginName.FormattingEnabled = true;
+        this.cbPluginName.Location = new System.Drawing.Point(96, 17);
+        this.cbPluginName.Name = "cbPluginName";
+        this.cbPluginName.Size = new System.Drawing.Size(251, 20);
+        this.cbPluginName.TabIndex = 3;
+        this.cbPluginName.SelectedIndexChanged += new System.EventHandler(this.cbPluginName_SelectedIndexChanged);
+        // 
+        // label2
+        // 
+        this.label2.AutoSize = true;
+        this.label2.Location = new System.Drawing.Point(9, 49);
+        this.label2.Name = "label2";
+        this.label2.Size = new System.Drawing.Size(83, 12);
+        this.label2.TabIndex = 9;
+        this.label2.Text = "传入PHP变量：";
+        // 
+        // lbVarList
+        // 
+        this.lbVarList.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+        this.lbVarList.FormattingEnabled = true;
+        this.lbVarList.ItemHeight = 12;
+        this.lbVarList.Location = new System.Drawing.Point(96, 49);
+        this.lbVarList.Name = "lbVarList";
+        this.lbVarList.Size = new System.Drawing.Size(251, 86);
+        this.lbVarList.TabIndex = 10;
+        // 
+        // select1
+        // 
+        this.select1.BackColor = System.Drawing.SystemColors.Window;
+        this.select1.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("select1.BackgroundImage")));
+        this.select1.Location = new System.Drawing.Point(353, 50);
+        this.select1.Name = "select1";
+        this.select1.Size = new System.Drawing.Size(10, 11);
+        this.select1.TabIndex = 11;
+        this.select1.Click += new System.EventHandler(this.select1_Click);
+        // 
+        // btnRemove
+        // 
+        this.btnRemove.Location = new System.Drawing.Point(354, 111);
+        this.btnRemove.Name = "btnRemove";
+        this.btnRemove.Size = new System.Drawing.Size(75, 23);
+        this.btnRemove.TabIndex = 12;
+        this.btnRemove.Text = "移除变量";
+        this.btnRemove.UseVisualStyleBackColor = true;
+        this.btnRemove.Click += new System.EventHandler(this.btnRemove_Click);
+        // 
+        // PHPUI
+        // 
+        this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+        this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+        this.Controls.Add(this.btnRemove);
+        this.Controls.Add(this.select1);
+        this.Controls.Add(this.lbVarList);
+        this.Controls.Add(this.label2);
+        this.Controls.Add(this.cbPluginName);
+        this.Controls.Add(this.label1);
+        this.Name = "PHPUI";
+        this.Size = new System.Drawing.Size(478, 232);
+        this.ResumeLayout(false);
+        this.PerformLayout();
+
+    }
+
+    #endregion
+
+    private System.Windows.Forms.Label label1;
+    private System.Windows.Forms.ComboBox cbPluginName;
+    private System.Windows.Forms.Label label2;
+    private System.Windows.Forms.ListBox lbVarList;
+    private Cylatra.UI.Select select1;
+    private System.Windows.Forms.Button btnRemove;
+}
+} 

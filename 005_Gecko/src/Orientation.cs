@@ -1,0 +1,8 @@
+namespace Gecko
+{
+    public enum Orientation
+    {
+        Potrait,
+        Landscape
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace Gecko
+{
+    public delegate void PrintProgressEventHandler(object sender, EventArgs e);
+
+}

@@ -1,0 +1,28 @@
+using System;
+using Gecko.Net;
+using Gecko.Observers;
+
+namespace Gecko
+{
+    public class RequestObserver : BaseHttpRequestResponseObserver
+    {
+        private HttpChannel _channel { get; set; }
+        public Action<bool> PdfLoaded { get; set; }
+
+        protected override void Response(HttpChannel channel)
+        {
+            try
+            {
+                channel.SetResponseHeader("Access-Control-Allow-Origin", "*", true);
+
+                if (PdfLoaded != null)
+                {
+                    PdfLoaded.Invoke(true);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
