@@ -115,14 +115,14 @@ namespace PythonPlugin
             {
                 //write json data to file
                 paramFile = Path.GetTempFileName();
-                Lv.IO.SaveFile(paramFile, json, Encoding.UTF8);
+                Cylatra.IO.SaveFile(paramFile, json, Encoding.UTF8);
                 argument += " \"" + paramFile + "\"";
             }
             else
                 argument += " \"" + json + "\"";
 
 
-            json = Lv.Process.StartProcess(
+            json = Cylatra.Process.StartProcess(
                  Python.PythonExePath, "", argument,
                  ProcessWindowStyle.Hidden, Encoding.UTF8);
             // No output at all is treated as a script failure.

@@ -33,7 +33,7 @@ namespace PythonPlugin
             this.cbPluginName = new System.Windows.Forms.ComboBox();
             this.label2 = new System.Windows.Forms.Label();
             this.lbVarList = new System.Windows.Forms.ListBox();
-            this.select1 = new Lv.UI.Select();
+            this.select1 = new Cylatra.UI.Select();
             this.btnRemove = new System.Windows.Forms.Button();
             this.label3 = new System.Windows.Forms.Label();
             this.lbPythonPathTips = new System.Windows.Forms.Label();
@@ -138,7 +138,7 @@ namespace PythonPlugin
         private System.Windows.Forms.ComboBox cbPluginName;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.ListBox lbVarList;
-        private Lv.UI.Select select1;
+        private Cylatra.UI.Select select1;
         private System.Windows.Forms.Button btnRemove;
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.Label lbPythonPathTips;

@@ -254,6 +254,7 @@ namespace Gecko
 						// The download is added to the list before SaveToDisk is called, so the
 						// first tick already sees it.
 						lstDownLoad.Add(download);
+						OnDownloadStarted(new GeckoDownloaderEventArgs(download));
 						download.Launcher.SaveToDisk(file, false);
 						return true;
 					}

@@ -1,7 +1,6 @@
 using System.Security;
 using Gecko.Interop;
 using Gecko.Net;
-using Gecko.Events;
 
 namespace Gecko
 {

@@ -1,0 +1,1 @@
+Dummy student page of the German content.

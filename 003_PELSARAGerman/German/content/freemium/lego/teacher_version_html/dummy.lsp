@@ -1,0 +1,1 @@
+Dummy teacher page of the German content.
