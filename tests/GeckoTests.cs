@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Gecko;
 using Gecko.DOM;
@@ -57,6 +58,7 @@ public class GeckoTests
         Assert.True(stalled.Canceled);
         Assert.False(File.Exists(Path.Combine(dir, "late.txt.part")));
         Assert.Equal(0, downloader.GetDownloadNum);
+        Assert.False(((Timer)typeof(GeckoDownloader).GetField("_timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(downloader)).Enabled);
         Directory.Delete(dir, true);
     }
 
@@ -76,31 +78,23 @@ public class GeckoTests
     }
 
     [Fact]
-    public void PromptService_AnswersWithConfiguredCredentials()
+    public void PromptService_AnswersWithConfiguredCredentials_ElseHandsOnToBase()
     {
-        var service = new MiriRexPromptService();
-        var auth = new AuthInformation();
-        bool check = false;
-        Assert.True(service.PromptAuth(null, null, 0, auth, null, ref check));
-        Assert.Equal(new[] { "CORP", "ana", "pw" }, new[] { auth.Domain, auth.Username, auth.Password });
-
-        var later = new AuthInformation();
-        var callback = new Callback();
-        Assert.IsType<MiriRexPromptService.Cancelable>(service.AsyncPromptAuth(null, callback, null, 0, later));
-        Assert.Null(callback.Answer);
-        PumpUntil(() => callback.Answer != null, 5);
-        Assert.Same(later, callback.Answer);
-        Assert.Equal(new[] { "CORP", "ana", "pw" }, new[] { later.Domain, later.Username, later.Password });
+        Assert.Equal("sync True CORP ana pw; async Cancelable, answered later CORP ana pw", Ask("Tests.dll.config"));
+        Assert.Equal("sync False   ; async null", Ask("none.config"));
     }
 
-    [Fact]
-    public void PromptService_WithoutCredentials_HandsOnToBase()
+    /// <summary>
+    /// Asks in a domain of its own with the configuration file given (the plug-ins' URL encoding
+    /// makes Mono read web settings instead in this one).
+    /// </summary>
+    static string Ask(string configurationFile)
     {
-        var domain = AppDomain.CreateDomain("no-proxy", null, new AppDomainSetup { ApplicationBase = Host.BaseDirectory, ConfigurationFile = "none.config" });
+        var domain = AppDomain.CreateDomain("prompt", null, new AppDomainSetup { ApplicationBase = Host.BaseDirectory, ConfigurationFile = Host.BaseDirectory + configurationFile });
         try
         {
-            domain.DoCallBack(AskWithoutCredentials);
-            Assert.Equal("handed on", domain.GetData("result"));
+            domain.DoCallBack(AskForProxy);
+            return (string)domain.GetData("result");
         }
         finally
         {
@@ -108,14 +102,24 @@ public class GeckoTests
         }
     }
 
-    static void AskWithoutCredentials()
+    static void AskForProxy()
     {
         var service = new MiriRexPromptService();
         var auth = new AuthInformation();
         bool check = false;
-        bool answered = service.PromptAuth(null, null, 0, auth, null, ref check);
-        var cancelable = service.AsyncPromptAuth(null, new Callback(), null, 0, auth);
-        AppDomain.CurrentDomain.SetData("result", !answered && cancelable == null && auth.Username == null ? "handed on" : "answered");
+        string result = "sync " + service.PromptAuth(null, null, 0, auth, null, ref check) + " " + auth.Domain + " " + auth.Username + " " + auth.Password + "; async ";
+        var later = new AuthInformation();
+        var callback = new Callback();
+        var cancelable = service.AsyncPromptAuth(null, callback, null, 0, later);
+        if (cancelable != null)
+        {
+            result += cancelable.GetType().Name + (callback.Answer == null ? ", answered later " : ", answered at once ");
+            PumpUntil(() => callback.Answer == later, 5);
+            result += later.Domain + " " + later.Username + " " + later.Password;
+        }
+        else
+            result += "null";
+        AppDomain.CurrentDomain.SetData("result", result);
     }
 
     class Progress : PrintProgressListner

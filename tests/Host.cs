@@ -46,6 +46,27 @@ static class Host
             : v.VariableType == VariableType.List ? string.Join(",", v.VariableList) : v.VariableStr;
     }
 
+    /// <summary>The plug-in step as the host saved it: the file and the four variables.</summary>
+    public static LpAction.PluginAction Configured(string fileName)
+    {
+        return new LpAction.PluginAction { PluginTag = "{\"FileName\":\"" + fileName + "\",\"VarList\":[\"title\",\"count\",\"tags\",\"source\"]}" };
+    }
+
+    /// <summary>
+    /// The run job of both plug-ins, through their sample file: the writable variables get what
+    /// it prints, the read-only one stays.
+    /// </summary>
+    public static void RunSample(IActionPlugin plugin, string language)
+    {
+        var variables = Variables();
+        Assert.Null(plugin.CheckAction(variables, Configured("sample")));
+        Assert.Equal(language + "插件:sample执行成功！", plugin.DoAction(null, variables, Configured("sample")));
+        Assert.Equal("HELLO from " + language, Value(variables, "title"));
+        Assert.Equal("42", Value(variables, "count"));
+        Assert.Equal("red,green," + language.ToLower(), Value(variables, "tags"));
+        Assert.Equal("kept", Value(variables, "source"));
+    }
+
     /// <summary>Writes a plug-in file into the host's plug-in folder.</summary>
     public static void Plugin(string fileName, string text)
     {
