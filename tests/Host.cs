@@ -102,7 +102,7 @@ static class Host
     /// one, adding variables and removing one each write the config into the tag; a panel on the
     /// saved tag shows it again.
     /// </summary>
-    public static Control Configure(LpSdk.IActionPlugin plugin, string extension)
+    public static Control Configure(IActionPlugin plugin, string extension)
     {
         Plugin("other" + extension, "");
         Plugin("unlisted.txt", "");

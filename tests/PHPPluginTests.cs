@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using LpAction;
 using LpSdk;
 using Xunit;
@@ -7,7 +6,6 @@ using Xunit;
 public class PHPPluginTests
 {
     readonly IActionPlugin plugin = new PHPPlugin.PHP();
-
 
     [Fact]
     public void Check_GivesMessageUntilConfigUsable()

@@ -1,7 +1,6 @@
 using System;
 using LpAction;
 using LpSdk;
-using PythonPlugin;
 using Xunit;
 
 public class PythonPluginTests
@@ -13,7 +12,6 @@ public class PythonPluginTests
     {
         Environment.SetEnvironmentVariable("Path", "/usr/bin;" + PythonDir);
     }
-
 
     [Fact]
     public void Check_GivesMessageUntilPythonAndConfigUsable()

@@ -53,7 +53,6 @@ namespace Cylatra.UI
         public Select()
         {
             Cursor = Cursors.Hand;
-            BackgroundImageLayout = ImageLayout.Center;
         }
     }
 }
