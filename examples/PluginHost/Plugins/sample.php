@@ -1,6 +1,12 @@
 <?php
-// Sample PHP plug-in: $vars holds the variables chosen on the panel, lists as arrays.
-$vars['title'] = strtoupper($vars['title']) . ' from PHP';
-$vars['count'] = $vars['count'] + 1;
-$vars['tags'][] = 'php';
-$vars['source'] = 'changed';
+// Sample PHP plug-in: $vars holds the variables chosen on the panel, lists as arrays; each is
+// changed by its type.
+foreach ($vars as $name => $value) {
+    if (is_array($value)) {
+        $vars[$name][] = 'php';
+    } elseif (is_int($value)) {
+        $vars[$name] = $value + 1;
+    } else {
+        $vars[$name] = strtoupper($value) . ' from PHP';
+    }
+}
