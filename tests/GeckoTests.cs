@@ -153,13 +153,19 @@ public class GeckoTests
     }
 
     [Fact]
-    public void RequestObserver_AllowsAnyOriginOnResponse()
+    public void RequestObserver_AllowsAnyOriginOnlyOnPdfResponse()
     {
         bool? loaded = null;
         var observer = new RequestObserver { PdfLoaded = ok => loaded = ok };
-        var channel = new HttpChannel();
-        observer.Observe(channel, "http-on-examine-response", null);
-        Assert.Equal("*", channel.GetResponseHeader("Access-Control-Allow-Origin"));
+        var page = new HttpChannel();
+        page.SetResponseHeader("Content-Type", "text/html", false);
+        observer.Observe(page, "http-on-examine-response", null);
+        Assert.Null(page.GetResponseHeader("Access-Control-Allow-Origin"));
+        Assert.Null(loaded);
+        var pdf = new HttpChannel();
+        pdf.SetResponseHeader("Content-Type", "application/pdf", false);
+        observer.Observe(pdf, "http-on-examine-response", null);
+        Assert.Equal("*", pdf.GetResponseHeader("Access-Control-Allow-Origin"));
         Assert.True(loaded);
     }
 

@@ -127,15 +127,20 @@ using Cylatra.PHP;
         {
             args += " \"" + placedStr + "\""; ;
         }
-        placedStr = Cylatra.Process.StartProcess(RunTimePHPDir + "php.exe", RunTimePHPDir, args, ProcessWindowStyle.Hidden,System.Text.Encoding.UTF8);
-       
-        // The temp file is removed before parsing; a failed delete is ignored.
         try
         {
-            if (tmpFile != null && File.Exists(tmpFile))
-                File.Delete(tmpFile);
+            placedStr = Cylatra.Process.StartProcess(RunTimePHPDir + "php.exe", RunTimePHPDir, args, ProcessWindowStyle.Hidden,System.Text.Encoding.UTF8);
         }
-        catch { }
+        finally
+        {
+            // The temp file is removed before parsing, also when the run fails; a failed delete is ignored.
+            try
+            {
+                if (tmpFile != null && File.Exists(tmpFile))
+                    File.Delete(tmpFile);
+            }
+            catch { }
+        }
         try
         {
             object objResult = PHPSerializer.UnSerialize(System.Text.Encoding.UTF8.GetBytes(placedStr ), System.Text.Encoding.UTF8);

@@ -122,22 +122,27 @@ namespace PythonPlugin
                 argument += " \"" + json + "\"";
 
 
-            json = Cylatra.Process.StartProcess(
-                 Python.PythonExePath, "", argument,
-                 ProcessWindowStyle.Hidden, Encoding.UTF8);
-            // No output at all is treated as a script failure.
-            if (json == "")
-            {
-                throw new Exception("Python脚本错误" + PythonExePath + "\" " + argument);
-            }
-
-            //delete temp file
             try
             {
-                if (paramFile != null && File.Exists(paramFile))
-                    File.Delete(paramFile);
+                json = Cylatra.Process.StartProcess(
+                     Python.PythonExePath, "", argument,
+                     ProcessWindowStyle.Hidden, Encoding.UTF8);
+                // No output at all is treated as a script failure.
+                if (json == "")
+                {
+                    throw new Exception("Python脚本错误" + PythonExePath + "\" " + argument);
+                }
             }
-            catch { }
+            finally
+            {
+                //delete temp file
+                try
+                {
+                    if (paramFile != null && File.Exists(paramFile))
+                        File.Delete(paramFile);
+                }
+                catch { }
+            }
             // Any failure while reading the output is reported with the script's raw output.
             try
             {

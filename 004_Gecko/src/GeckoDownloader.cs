@@ -83,7 +83,13 @@ namespace Gecko
 							DownComplete(d, false);
 						}
 					}
-					// Entries are removed only after the first loop. Removing them from
+				}
+				catch (Exception)
+				{
+				}
+				finally
+				{
+					// Entries are removed only after the first loop, also when a handler throws. Removing them from
 					// lstDownLoad while enumerating it would throw InvalidOperationException.
 					foreach (Download download in downComplete)
 					{
@@ -97,9 +103,6 @@ namespace Gecko
 					{
 						_timer.Stop();
 					}
-				}
-				catch (Exception)
-				{
 				}
 			}
 		}

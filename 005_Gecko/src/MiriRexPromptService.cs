@@ -8,6 +8,7 @@ namespace Gecko
         public class Cancelable : nsICancelable
         {
             int cancelReason;
+            internal Timer timer;
             public int Reason {
                 get
                 {
@@ -23,6 +24,8 @@ namespace Gecko
             public void Cancel(int aReason)
             {
                 Reason = aReason;
+                if (timer != null)
+                    timer.Stop();
             }
         }
 
@@ -59,6 +62,7 @@ namespace Gecko
 				};
 				
 				Cancelable c = new Cancelable();
+				c.timer = t;
 				return c;
 			} else {
 				return base.AsyncPromptAuth(aChannel, aCallback, aContext, level, authInfo);

@@ -13,6 +13,10 @@ namespace Gecko
         {
             try
             {
+                string contentType = channel.GetResponseHeader("Content-Type");
+                if (contentType == null || !contentType.StartsWith("application/pdf", StringComparison.OrdinalIgnoreCase))
+                    return;
+
                 channel.SetResponseHeader("Access-Control-Allow-Origin", "*", true);
 
                 if (PdfLoaded != null)
