@@ -55,8 +55,7 @@ using Cylatra.PHP;
     {
         Config cfg = JsonMapper.ToObject<Config>(plugin.PluginTag);
 
-        StringBuilder sb = new StringBuilder();
-        List<VariableInfo> _varInfo = new List<VariableInfo>();
+        List<VariableInfo> phpVarList = new List<VariableInfo>();
         foreach (var item in cfg.VarList)
         {
             // Names with no matching variable are dropped silently; the rest keep the configured
@@ -64,12 +63,12 @@ using Cylatra.PHP;
             VariableInfo v = varInfo.FirstOrDefault((VariableInfo u) => { return u.VariableName == item; });
             if (v != null)
             {
-                _varInfo.Add(v);
+                phpVarList.Add(v);
             }
         }
         // The full list is passed so results can be written to any writable variable, not only
         // those sent.
-        DoPHPPlugin(varInfo,_varInfo,Common.PluginsDir + cfg.FileName + ".php");
+        DoPHPPlugin(varInfo,phpVarList,Common.PluginsDir + cfg.FileName + ".php");
         string ret = "PHP插件:" + cfg.FileName + "执行成功！";
         return ret;
     }
@@ -125,7 +124,7 @@ using Cylatra.PHP;
         }
         else
         {
-            args += " \"" + placedStr + "\""; ;
+            args += " \"" + placedStr + "\"";
         }
         try
         {
@@ -143,16 +142,7 @@ using Cylatra.PHP;
         }
         try
         {
-            object objResult = PHPSerializer.UnSerialize(System.Text.Encoding.UTF8.GetBytes(placedStr ), System.Text.Encoding.UTF8);
-            Hashtable res ;
-            try
-            {
-               res = (Hashtable)objResult;
-            }
-             catch (Exception ex)
-            {
-                 throw ex;
-             }
+            Hashtable res = (Hashtable)PHPSerializer.UnSerialize(System.Text.Encoding.UTF8.GetBytes(placedStr ), System.Text.Encoding.UTF8);
             foreach (DictionaryEntry item in res)
             {
 
@@ -236,16 +226,16 @@ using Cylatra.PHP;
         char[] splitLst = new char[] { '|', ',', ':', ';', '~', '@', '#', '$', '%', '^', '&', '*', '/', '<', '>', '.', '-', '+', ')', '(', '=' };//特殊字符排序列表
         foreach (var splitChar in splitLst)
         {
-            bool yesOrno = false;
+            bool contained = false;
             foreach (string item in lst)
             {
                 if (item.Contains(splitChar))
                 {
-                    yesOrno = true;
+                    contained = true;
                     break;
                 }
             }
-            if (!yesOrno)
+            if (!contained)
             {
                 return "^~" + splitChar.ToString() + string.Join(splitChar.ToString(), lst);
 

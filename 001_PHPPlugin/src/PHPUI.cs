@@ -64,7 +64,6 @@ using LpAction;
 
     private void LoadPHPFilesList()
     {
-        string[] plguns = Directory.GetFiles(Common.PluginsDir, "*.php");
         cbPluginName.Items.Clear();
         var files = Directory.GetFiles(Common.PluginsDir, "*.php");
         foreach (var file in files)
