@@ -224,16 +224,16 @@ namespace PythonPlugin
             };
             foreach (var c in arr)
             {
-                var ss = false;
+                var contained = false;
                 foreach (var s in lst)
                 {
                     if (s.Contains(c))
                     {
-                        ss = true;
+                        contained = true;
                         break;
                     }
                 }
-                if (!ss)
+                if (!contained)
                 {
                     return "^~" + c + string.Join(c.ToString(), lst);
                 }
