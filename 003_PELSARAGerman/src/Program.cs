@@ -8,7 +8,7 @@ namespace PELSARA.German
         static void Main(string[] args)
         {
             string[] filenames;
-            string englishFilepath;
+            string germanFilepath;
             string tempfile = string.Empty;
             
             filenames = new string[] {
@@ -29,15 +29,15 @@ namespace PELSARA.German
                 // untouched.
                 if (!File.Exists(tempfile))
                 {
-                    englishFilepath = Path.Combine(solutionDir, "German", "content", filename);
+                    germanFilepath = Path.Combine(solutionDir, "German", "content", filename);
                     // A missing source file is skipped silently, not reported.
-                    if (File.Exists(englishFilepath))
+                    if (File.Exists(germanFilepath))
                     {
                         if (!Directory.Exists(Path.GetDirectoryName(tempfile)))
                         {
                             Directory.CreateDirectory(Path.GetDirectoryName(tempfile));
                         }
-                        File.Copy(englishFilepath, tempfile);
+                        File.Copy(germanFilepath, tempfile);
                     }
                 }
             }
