@@ -22,8 +22,6 @@ namespace Gecko
 		/// created.
 		/// </summary>
 		private static readonly Lazy<GeckoDownloader> lazy = new Lazy<GeckoDownloader>(() => new GeckoDownloader());
-
-		private GeckoDownloaderHandler _geckoDownloaderHandler;
 		#endregion
 
 		#region ~~~ 构造函数
@@ -55,32 +53,29 @@ namespace Gecko
 
 		private void _timer_Tick(object sender, EventArgs e)
 		{
-			DateTime now;
-			Download d;
 			// Handlers of the finished and timeout events run inside this lock, on the UI thread,
 			// because the Windows Forms timer ticks there.
 			lock (this)
 			{
 				try
 				{
-					now = DateTime.Now;
+					DateTime now = DateTime.Now;
 					foreach (Download download in lstDownLoad)
 					{
-						d = download;
 						// The deadline is checked before the file. A download past EndTime counts
 						// as timed out even if its file already exists, and the continue keeps it
 						// from being added a second time as complete. If EndTime is left at its
 						// default DateTime.MinValue, the download times out on the first tick.
-						if (now > d.EndTime) //长时间未下载完成或开始下载
+						if (now > download.EndTime) //长时间未下载完成或开始下载
 						{
-							DownTimeOut(d);
+							DownTimeOut(download);
 							continue;
 						}
 						// The presence of the target path is the only sign of completion. A
 						// leftover ".part" file is deleted afterwards.
-						if (File.Exists(d.FileName)) //完成下载
+						if (File.Exists(download.FileName)) //完成下载
 						{
-							DownComplete(d, false);
+							DownComplete(download, false);
 						}
 					}
 				}
@@ -93,8 +88,7 @@ namespace Gecko
 					// lstDownLoad while enumerating it would throw InvalidOperationException.
 					foreach (Download download in downComplete)
 					{
-						d = download;
-						lstDownLoad.Remove(d);
+						lstDownLoad.Remove(download);
 					}
 					downComplete.Clear();
 					// The timer is stopped when nothing is pending. DownloadFile starts it again
@@ -110,17 +104,16 @@ namespace Gecko
 		/// <summary>
 		/// 下载超时
 		/// </summary>
-		/// <param name="_download">The download.</param>
-		// ReSharper disable once InconsistentNaming
-		private void DownTimeOut(Download _download)
+		/// <param name="download">The download.</param>
+		private void DownTimeOut(Download download)
 		{
-			downComplete.Add(_download);
-			OnDownloadTimeOut(new GeckoDownloaderEventArgs(_download));
-			if (_download.Launcher != null) //取消下载，不再下载
+			downComplete.Add(download);
+			OnDownloadTimeOut(new GeckoDownloaderEventArgs(download));
+			if (download.Launcher != null) //取消下载，不再下载
 			{
-				_download.Launcher.Cancel(-1);
+				download.Launcher.Cancel(-1);
 			}
-			string fileName = _download.FileName + ".part";
+			string fileName = download.FileName + ".part";
 			if (File.Exists(fileName))
 			{
 				try
@@ -136,18 +129,17 @@ namespace Gecko
 		/// <summary>
 		/// 下载完成
 		/// </summary>
-		/// <param name="_download">The download.</param>
-		/// <param name="flag">if set to <c>true</c> [flag].</param>
-		// ReSharper disable once InconsistentNaming
-		private void DownComplete(Download _download, bool flag)
+		/// <param name="download">The download.</param>
+		/// <param name="cancelLauncher">if set to <c>true</c>, the launcher is cancelled.</param>
+		private void DownComplete(Download download, bool cancelLauncher)
 		{
-			downComplete.Add(_download);
-			OnDownloadFinished(new GeckoDownloaderEventArgs(_download));
-			if (flag && _download.Launcher != null)
+			downComplete.Add(download);
+			OnDownloadFinished(new GeckoDownloaderEventArgs(download));
+			if (cancelLauncher && download.Launcher != null)
 			{
-				_download.Launcher.Cancel(-1);
+				download.Launcher.Cancel(-1);
 			}
-			string fileName = _download.FileName + ".part";
+			string fileName = download.FileName + ".part";
 			if (File.Exists(fileName))
 			{
 				try
