@@ -10,7 +10,7 @@ public static class FrameCollectionExtensions
     public static GeckoFrameElement FindByName<T>(this List<T> frames, string name) where T : GeckoFrameElement
     {
         // Throws if more than one frame has the name; returns null if none does.
-        return (GeckoFrameElement)frames.SingleOrDefault(f => f.Name == name);
+        return frames.SingleOrDefault(f => f.Name == name);
     }
 
     /// <summary>

@@ -6,7 +6,6 @@ namespace Gecko
 {
     public class RequestObserver : BaseHttpRequestResponseObserver
     {
-        private HttpChannel _channel { get; set; }
         public Action<bool> PdfLoaded { get; set; }
 
         protected override void Response(HttpChannel channel)
